@@ -36,10 +36,10 @@ namespace PortalCurriculo.Util.CustomControls
 
         public void ApplyStyle()
         {
-            // Valid only after OnLoad, when Controls[0] is the outer panel. Its Width is used for
-            // both negative margins.
+            // Valid only after OnLoad, when Controls[0] is the outer panel. Its Width's number is
+            // used for both negative margins, since Width itself already ends in its unit.
             var panel = (Panel)Controls[0];
-            panel.Attributes.Add("style", "margin-top:-" + panel.Width + "px;margin-left:-" + panel.Width + "px");
+            panel.Attributes.Add("style", "margin-top:-" + panel.Width.Value + "px;margin-left:-" + panel.Width.Value + "px");
         }
     }
 }

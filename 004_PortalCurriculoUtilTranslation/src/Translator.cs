@@ -364,7 +364,8 @@ namespace PortalCurriculo.Util.Translation
             resultado = SubstituirVariaveis("[Categoria]", Category, resultado);
             resultado = SubstituirVariaveis("[ProjetoResource]", folderResource, resultado);
 
-            return resultado;
+            // The template's backslashes become this system's separator, so Linux finds the file.
+            return resultado.Replace('\\', Path.DirectorySeparatorChar);
         }
 
         private static String SubstituirVariaveis(String variavel, String valor, String texto)
