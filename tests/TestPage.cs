@@ -4,6 +4,10 @@ using System.Web;
 using System.Web.Hosting;
 using System.Web.UI;
 using System.Web.UI.HtmlControls;
+using Xunit;
+
+// The translator keeps its state in statics, so tests run one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 namespace PortalCurriculo.Util.Tests
 {
@@ -67,6 +71,24 @@ namespace PortalCurriculo.Util.Tests
                 return index == HeaderUserAgent ? "Mozilla/5.0 (X11; Linux x86_64) Chrome/120.0"
                     : index == HeaderAcceptLanguage ? acceptLanguage : base.GetKnownRequestHeader(index);
             }
+        }
+    }
+
+    /// <summary>
+    /// A template built by a delegate, as a page's markup builds one.
+    /// </summary>
+    public class Template : ITemplate
+    {
+        private readonly Action<Control> instantiateIn;
+
+        public Template(Action<Control> instantiateIn)
+        {
+            this.instantiateIn = instantiateIn;
+        }
+
+        public void InstantiateIn(Control container)
+        {
+            instantiateIn(container);
         }
     }
 }

@@ -1,6 +1,5 @@
 using System;
 using System.Web;
-using System.Web.UI;
 using System.Web.UI.WebControls;
 using PortalCurriculo.Util.Controls.Wizard;
 using Xunit;
@@ -51,23 +50,6 @@ namespace PortalCurriculo.Util.Tests
                 + "<td class=\"next\"><span id=\"step2\">Step 2</span></td><td class=\"afterNext\"></td>\n\t</tr>", html.Replace("\r", ""));
         }
 
-        /// <summary>
-        /// A wizard layout holding the Steps in two panels, so the wizard is four levels above it.
-        /// </summary>
-        private class LayoutWithSteps : ITemplate
-        {
-            public void InstantiateIn(Control container)
-            {
-                var outer = new Panel();
-                var inner = new Panel();
-                inner.Controls.Add(NewSteps(null));
-                outer.Controls.Add(inner);
-                container.Controls.Add(outer);
-                container.Controls.Add(new PlaceHolder { ID = "WizardStepPlaceHolder" });
-                container.Controls.Add(new PlaceHolder { ID = "NavigationPlaceHolder" });
-            }
-        }
-
         [Fact]
         public void StepsFourLevelsInsideTheWizardFindItWithoutAnId()
         {
@@ -75,7 +57,17 @@ namespace PortalCurriculo.Util.Tests
             {
                 var wizard = AddWizard(page);
                 wizard.DisplaySideBar = false;
-                wizard.LayoutTemplate = new LayoutWithSteps();
+                // Two panels in the layout hold the Steps, so the wizard is four levels above it.
+                wizard.LayoutTemplate = new Template(container =>
+                {
+                    var outer = new Panel();
+                    var inner = new Panel();
+                    inner.Controls.Add(NewSteps(null));
+                    outer.Controls.Add(inner);
+                    container.Controls.Add(outer);
+                    container.Controls.Add(new PlaceHolder { ID = "WizardStepPlaceHolder" });
+                    container.Controls.Add(new PlaceHolder { ID = "NavigationPlaceHolder" });
+                });
                 wizard.ActiveStepIndex = 2;
             }).Run();
 
