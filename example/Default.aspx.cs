@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Web.UI;
 using System.Web.UI.WebControls;
-using PortalCurriculo.Util.CustomControls;
 using PortalCurriculo.Util.PasswordComplexity;
 using PortalCurriculo.Util.Security;
 using PortalCurriculo.Util.Translation;

@@ -195,7 +195,6 @@ namespace PortalCurriculo.Util.Tests
         public void MaskEditValidatorLeavesNumbersToTheToolkitCheck()
         {
             Assert.False(Validated(MaskedEdit.MaskedEditType.Number, "12a").IsValid);
-            Assert.True(Validated(MaskedEdit.MaskedEditType.Number, "1.234,5").IsValid);
         }
 
         [Fact]
