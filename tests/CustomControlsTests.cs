@@ -167,7 +167,7 @@ namespace PortalCurriculo.Util.Tests
         {
             Assert.True(Validated(MaskedEdit.MaskedEditType.Birthday, "25/12/1990").IsValid);
             Assert.False(Validated(MaskedEdit.MaskedEditType.Birthday, "25/12/1900").IsValid);
-            Assert.False(Validated(MaskedEdit.MaskedEditType.Birthday, System.DateTime.Today.AddDays(1).ToString("dd/MM/yyyy")).IsValid);
+            Assert.False(Validated(MaskedEdit.MaskedEditType.Birthday, System.DateTime.Today.AddDays(1).ToString("dd/MM/yyyy", CultureInfo.InvariantCulture)).IsValid);
             Assert.False(Validated(MaskedEdit.MaskedEditType.Date, "31/02/2000").IsValid);
         }
 
