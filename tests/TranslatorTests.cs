@@ -1,6 +1,6 @@
 using System;
-using System.Globalization;
 using System.IO;
+using System.Threading;
 using System.Web.UI;
 using System.Web.UI.WebControls;
 using PortalCurriculo.Util.Translation;
@@ -80,13 +80,25 @@ namespace PortalCurriculo.Util.Tests
             Run(Translator.TranslatePage, "pt-BR,pt;q=0.8");
             Assert.Equal("Bem-vindo", title.Text);
 
-            Translator.Language = new CultureInfo("fr-FR");
-            Run(Translator.TranslatePage, "pt-BR");
+            // A later visitor's browser picks that visitor's language.
+            Run(Translator.TranslatePage, "fr-FR");
             Assert.Equal("Welcome", title.Text);
 
-            Translator.Language = null;
             Run(Translator.TranslatePage, "");
             Assert.Equal("en-US", Translator.Language.Name);
+        }
+
+        [Fact]
+        public void TranslatePageRunsBesideAnotherRequest()
+        {
+            // Another request, on its own thread, has set its category and is reading the file.
+            var other = new Thread(() => Translator.Category = "Messages");
+            other.Start();
+            other.Join();
+
+            using (File.Open(Path.Combine(Translator.folderResource, "en-US", "Components.resx"), FileMode.Open, FileAccess.Read, FileShare.Read))
+                Run(Translator.TranslatePage);
+            Assert.Equal("Welcome", title.Text);
         }
 
         [Fact]

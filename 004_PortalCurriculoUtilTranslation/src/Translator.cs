@@ -14,11 +14,12 @@ namespace PortalCurriculo.Util.Translation
 {
     /// <summary>
     /// Static translator: category, language, path template, open stream, reader and page name are
-    /// process-wide static state shared by every request, and each public call resets Category,
-    /// StringResourcePath and PageName when it finishes.
+    /// kept per thread, so concurrent requests do not share them, and each public call resets
+    /// Category, StringResourcePath and PageName when it finishes.
     /// </summary>
     public static class Translator
     {
+        [ThreadStatic]
         private static String category;
         public static String Category
         {
@@ -26,6 +27,7 @@ namespace PortalCurriculo.Util.Translation
             set { category = value; }
         }
 
+        [ThreadStatic]
         private static CultureInfo language;
         public static CultureInfo Language
         {
@@ -33,6 +35,7 @@ namespace PortalCurriculo.Util.Translation
             set { language = value; }
         }
 
+        [ThreadStatic]
         private static String stringResourcePath;
         private static String StringResourcePath
         {
@@ -40,6 +43,7 @@ namespace PortalCurriculo.Util.Translation
             set { stringResourcePath = value; }
         }
 
+        [ThreadStatic]
         private static Stream streamResourceFile;
         private static Stream StreamResourceFile
         {
@@ -47,6 +51,7 @@ namespace PortalCurriculo.Util.Translation
             set { streamResourceFile = value; }
         }
 
+        [ThreadStatic]
         private static ResXResourceReader resourceReader;
         private static ResXResourceReader ResourceReader
         {
@@ -54,6 +59,7 @@ namespace PortalCurriculo.Util.Translation
             set { resourceReader = value; }
         }
 
+        [ThreadStatic]
         private static String pageName;
         private static String PageName
         {
@@ -70,9 +76,14 @@ namespace PortalCurriculo.Util.Translation
 
             AbrirArquivoResource(page);
 
-            TranslateControls(PageName, page.Controls);
-
-            CloseStream();
+            try
+            {
+                TranslateControls(PageName, page.Controls);
+            }
+            finally
+            {
+                CloseStream();
+            }
         }
 
         private static void TranslateControls(String pagePath, ControlCollection controls)
@@ -179,7 +190,8 @@ namespace PortalCurriculo.Util.Translation
                 else if (niveisChave.Count > 2)
                 {
                     PropertyInfo propriedade = tipo.GetProperty(niveisChave[2]);
-                    propriedade.SetValue(controle, valorResource, null);
+                    if (propriedade != null)
+                        propriedade.SetValue(controle, valorResource, null);
                 }
                 return true;
             }
@@ -190,13 +202,13 @@ namespace PortalCurriculo.Util.Translation
         private static Boolean IsTranslatedListControl(Control controle, Type tipo, List<String> niveisChave, String valorResource)
         {
             // Only controls whose direct base type is ListControl match; classes derived further
-            // down fall through to generic handling. Key "ddl.0" renames item 0, and a key with no
-            // index level throws ArgumentOutOfRangeException.
+            // down fall through to generic handling. Key "ddl.0" renames item 0; a key with no
+            // index level leaves the list unchanged.
             if (tipo.BaseType.FullName.Equals("System.Web.UI.WebControls.ListControl", StringComparison.OrdinalIgnoreCase))
             {
                 ListControl listControl = (ListControl)controle;
                 int index = -1;
-                if (int.TryParse(niveisChave[2], out index))
+                if (niveisChave.Count > 2 && int.TryParse(niveisChave[2], out index))
                 {
                     if (index < listControl.Items.Count)
                         listControl.Items[index].Text = valorResource;
@@ -212,7 +224,7 @@ namespace PortalCurriculo.Util.Translation
             if (Category == null) Category = "Messages";
 
             // "~/Cadastro.aspx" becomes the prefix "Cadastro". The language is not detected here,
-            // so Language must already be set by an earlier page-based call.
+            // so Language must already be set by an earlier page-based call on this thread.
             PageName = (pagePath).Replace("~/", "").Replace(".aspx", "");
 
             AbrirArquivoResource();
@@ -284,19 +296,24 @@ namespace PortalCurriculo.Util.Translation
 
             AbrirArquivoResource(page);
 
-            if (control.ID != null)
+            try
             {
-                List<DictionaryEntry> dicionariosControle =
-                ResourceReader.Cast<DictionaryEntry>()
-                              .Where(dicionario => dicionario.Key.ToString().StartsWith("*." + control.ID) ||
-                                                   dicionario.Key.ToString().StartsWith(PageName + "." + control.ID))
-                              .ToList();
+                if (control.ID != null)
+                {
+                    List<DictionaryEntry> dicionariosControle =
+                    ResourceReader.Cast<DictionaryEntry>()
+                                  .Where(dicionario => dicionario.Key.ToString().StartsWith("*." + control.ID) ||
+                                                       dicionario.Key.ToString().StartsWith(PageName + "." + control.ID))
+                                  .ToList();
 
-                if (dicionariosControle.Count > 0)
-                    LocalizarComponente(dicionariosControle, control);
+                    if (dicionariosControle.Count > 0)
+                        LocalizarComponente(dicionariosControle, control);
+                }
             }
-
-            CloseStream();
+            finally
+            {
+                CloseStream();
+            }
         }
         #endregion
 
@@ -330,7 +347,7 @@ namespace PortalCurriculo.Util.Translation
             // TranslateControl uses the page prefix.
             PageName = (pagina.TemplateControl.AppRelativeVirtualPath).Replace("~/", "").Replace(".aspx", "");
 
-            Stream stream = File.Open(resourceFilePath, FileMode.Open, FileAccess.Read);
+            Stream stream = File.Open(resourceFilePath, FileMode.Open, FileAccess.Read, FileShare.Read);
             return stream;
         }
 
@@ -343,7 +360,7 @@ namespace PortalCurriculo.Util.Translation
 
             String resourceFilePath = IdentificarArquivoResource();
 
-            Stream stream = File.Open(resourceFilePath, FileMode.Open, FileAccess.Read);
+            Stream stream = File.Open(resourceFilePath, FileMode.Open, FileAccess.Read, FileShare.Read);
             return stream;
         }
 
@@ -412,20 +429,16 @@ namespace PortalCurriculo.Util.Translation
 
         private static void IdentificarIdiomaBrowser(Page pagina)
         {
-            // Language is detected once and then kept for every later request in the process,
-            // whatever browser those requests come from.
-            if (Language == null)
+            // Language is detected again from each request's browser.
+            try
             {
-                try
-                {
-                    // An empty or missing Accept-Language header, or an unknown culture name,
-                    // falls back to the default culture.
-                    Language = new CultureInfo(pagina.Request.UserLanguages[0]);
-                }
-                catch (Exception)
-                {
-                    Language = new CultureInfo(defaultLanguage.ToString());
-                }
+                // An empty or missing Accept-Language header, or an unknown culture name,
+                // falls back to the default culture.
+                Language = new CultureInfo(pagina.Request.UserLanguages[0]);
+            }
+            catch (Exception)
+            {
+                Language = new CultureInfo(defaultLanguage.ToString());
             }
         }
         #endregion
