@@ -30,7 +30,6 @@ namespace PortalCurriculo.Util.Tests
         public TranslatorTests()
         {
             Translator.folderResource = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Resources");
-            Translator.Language = null;
         }
 
         private static Label title;
