@@ -9,7 +9,7 @@ if ! command -v fastcgi-mono-server4 >/dev/null || ! command -v nginx >/dev/null
     apt-get update
     DEBIAN_FRONTEND=noninteractive apt-get install -y mono-complete mono-fastcgi-server4 nginx-light
 fi
-for project in ../00*/*.csproj; do
+for project in ../PortalCurriculo.Util*/*.csproj; do
     dotnet build "$project" -o bin
 done
 
