@@ -14,10 +14,10 @@ namespace PortalCurriculo.Util.CustomControls
         protected override void OnActiveStepChanged(object source, System.EventArgs e)
         {
             base.OnActiveStepChanged(source, e);
-            var controlsOnActiveStep = WizardSteps[ActiveStepIndex].Controls.Cast<Control>().Where(step => step.GetType().Equals(typeof(TextBox))).ToList();
+            var controlsOnActiveStep = WizardSteps[ActiveStepIndex].Controls.Cast<Control>().Where(control => control.GetType().Equals(typeof(TextBox))).ToList();
             if (controlsOnActiveStep.Count == 0)
                 return;
-            var textBoxToFocus = controlsOnActiveStep.Cast<TextBox>().OrderBy(step => step.TabIndex).FirstOrDefault();
+            var textBoxToFocus = controlsOnActiveStep.Cast<TextBox>().OrderBy(textBox => textBox.TabIndex).FirstOrDefault();
             if (textBoxToFocus != null)
                 textBoxToFocus.Focus();
         }
