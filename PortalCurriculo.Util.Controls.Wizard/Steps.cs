@@ -72,8 +72,7 @@ namespace PortalCurriculo.Util.Controls.Wizard
                 tr.Cells.Add(cell);
                 // The separator cell follows the same three-way rule as its step cell.
                 var arrowCell = new TableCell() { CssClass = stepCounter < activeIndex ? CellAfterPreviousStepCssClass : stepCounter == activeIndex ? CellAfterActiveStepCssClass : CellAfterNextStepCssClass };
-                cell = arrowCell;
-                tr.Cells.Add(cell);
+                tr.Cells.Add(arrowCell);
 
                 stepCounter++;
             }

@@ -22,7 +22,6 @@ namespace PortalCurriculo.Util.CustomControls
         protected override bool EvaluateIsValid()
         {
             var me = (MaskedEdit)FindControl(ControlExtender);
-            var textBoxMaskedEdit = (TextBox)me.FindControl(ControlToValidate);
             // Cleared first so that text from an earlier failure does not remain when this pass
             // succeeds.
             ErrorMessage = "";

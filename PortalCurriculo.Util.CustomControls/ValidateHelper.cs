@@ -8,8 +8,7 @@ namespace PortalCurriculo.Util.CustomControls {
         /// A date exactly 100 years before today passes, and one day earlier fails.
         /// </summary>
         public static bool ValidateBirthday(string date, CultureInfo culture) {
-            bool isValid = ValidateDate(date, culture);
-            if (!isValid)
+            if (!ValidateDate(date, culture))
                 return false;
 
             DateTime dateTime;
@@ -28,8 +27,7 @@ namespace PortalCurriculo.Util.CustomControls {
 
         public static bool ValidateDate(string date, CultureInfo culture) {
             DateTime result;
-            bool isValid = DateTime.TryParse(date, culture, DateTimeStyles.None, out result);
-            return isValid;
+            return DateTime.TryParse(date, culture, DateTimeStyles.None, out result);
         }
     }
 }

@@ -347,8 +347,7 @@ namespace PortalCurriculo.Util.Translation
             // TranslateControl uses the page prefix.
             PageName = (pagina.TemplateControl.AppRelativeVirtualPath).Replace("~/", "").Replace(".aspx", "");
 
-            Stream stream = File.Open(resourceFilePath, FileMode.Open, FileAccess.Read, FileShare.Read);
-            return stream;
+            return File.Open(resourceFilePath, FileMode.Open, FileAccess.Read, FileShare.Read);
         }
 
         private static Stream AbrirStream()
@@ -360,8 +359,7 @@ namespace PortalCurriculo.Util.Translation
 
             String resourceFilePath = IdentificarArquivoResource();
 
-            Stream stream = File.Open(resourceFilePath, FileMode.Open, FileAccess.Read, FileShare.Read);
-            return stream;
+            return File.Open(resourceFilePath, FileMode.Open, FileAccess.Read, FileShare.Read);
         }
 
         private static List<String> SepararNiveisChave(String keyResource)
